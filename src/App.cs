@@ -65,8 +65,7 @@ namespace Example1
                 StreamWriter outputfile = new StreamWriter("results.csv");
                 foreach (double item in results)
                 {
-                    double tmp = item;
-                    outputfile.WriteLine(tmp);
+                    outputfile.WriteLine(item);
                 }
                 outputfile.Close();
 
