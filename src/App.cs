@@ -28,11 +28,11 @@ namespace Example1
                 Console.WriteLine("Vendor: {0}", strVendor);
 
                 string strLogicalName = "TCPIP0::<IP or hostname>::INSTR";
-                string NIDriverId = "QueryInstrStatus=true, Simulate=true";
+                string initOptions = "QueryInstrStatus=true, Simulate=true";
                 string driverSetup = "DriverSetup= Model=, Trace=false";
                 // Simulate=true lets the session open without a reachable instrument, so the
                 // placeholder resource name is accepted.
-                aglInstrument.Initialize(strLogicalName, false, true, NIDriverId + "," + driverSetup);
+                aglInstrument.Initialize(strLogicalName, false, true, initOptions + "," + driverSetup);
                 Console.WriteLine("  Driver Initialized");
 
                 string model = aglInstrument.Identity.InstrumentModel;
